@@ -8,7 +8,6 @@ using Reseption;
 using UnityEngine;
 using UnityEngine.Analytics;
 using UnityEngine.UI;
-using Attribute = MMO.Client.Unity.Attribute;
 
 namespace UI
 {

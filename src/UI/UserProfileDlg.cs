@@ -5,7 +5,6 @@ using MMO.Client.Unity.Operations;
 using MMO.Common;
 using MMO.Common.Operations;
 using System.Security.Cryptography;
-using Security;
 
 namespace UI
 {

@@ -1,6 +1,4 @@
 using Reseption;
-using Security;
-using Security.BestHTTP.AESThreadedProcessor;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

@@ -1,12 +1,10 @@
 using Reseption;
-using Security;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 
 using MMO.Common.Operations;
 using MMO.Client.Unity.Operations;
-using UnityEngine.EventSystems;
 
 namespace UI.Social.Chat
 {

@@ -1,8 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
-using Stores;
 using System;
-using Security;
 using Reseption;
 
 using MMO.Common;
@@ -10,12 +8,10 @@ using MMO.Common.Operations;
 using MMO.Client.Unity.Operations;
 
 using EntryPoint;
-using SocialStore;
 
 using UnityEngine;
 using UnityEngine.UI;
 using MMO.Client.Unity;
-using MMO.Client.Unity.Interface;
 using MMO.Client.Unity.Reseption;
 
 namespace UI.Social.Chat 

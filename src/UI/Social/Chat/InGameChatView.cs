@@ -1,8 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
-using Stores;
 using System;
-using Security;
 using Reseption;
 
 using MMO.Common;
@@ -11,7 +9,6 @@ using MMO.Client.Unity.Operations;
 using MMO.Client.Unity.Reseption;
 
 using EntryPoint;
-using SocialStore;
 
 using UnityEngine;
 using UnityEngine.UI;
