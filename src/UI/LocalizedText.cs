@@ -37,8 +37,15 @@ namespace UI
 
         public static string GetText(string key)
         {
+            Init();
             // Throws KeyNotFoundException for a key not present in the current language's table.
             return s_arDb[key];
+        }
+
+        public static bool HasText(string key)
+        {
+            Init();
+            return s_arDb.ContainsKey(key);
         }
 
         public static void SelectLanguage(ELanguage eLang)
