@@ -181,6 +181,22 @@ namespace Servers
             return true;
         }
 
+        /// <summary>
+        /// Links the account to a sign-in id; returns the other accounts linked to it, access token
+        /// to name.
+        /// </summary>
+        public Dictionary<string, string> Link(string name, string signInId)
+        {
+            Account account = Find(name);
+            List<Account> linked;
+            if (!m_links.TryGetValue(signInId, out linked))
+                m_links[signInId] = linked = new List<Account>();
+            var others = linked.Where(a => a != account).ToDictionary(a => a.Token, a => a.Name);
+            if (!linked.Contains(account))
+                linked.Add(account);
+            return others;
+        }
+
         void Handle(Session session, object request, Action<EOpRet, object> answer)
         {
             Account account = session.m_account;
@@ -287,13 +303,7 @@ namespace Servers
                     break;
 
                 case Cl2Rc_TrySaveLoadAcc.Request link:
-                    List<Account> linked;
-                    if (!m_links.TryGetValue(link.m_token, out linked))
-                        m_links[link.m_token] = linked = new List<Account>();
-                    var others = linked.Where(a => a != account).ToDictionary(a => a.Token, a => a.Name);
-                    if (!linked.Contains(account))
-                        linked.Add(account);
-                    answer(EOpRet.Success, new Cl2Rc_TrySaveLoadAcc.Response { m_error = 0, m_otherAccounts = others });
+                    answer(EOpRet.Success, new Cl2Rc_TrySaveLoadAcc.Response { m_error = 0, m_otherAccounts = Link(account.Name, link.m_token) });
                     break;
 
                 case Cl2Rc_InviteToClan.Request _:
