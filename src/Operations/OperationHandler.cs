@@ -17,11 +17,10 @@ namespace MMO.Client.Unity.Operations
     }
 
     /// <summary>
-    /// One request to the reception server and the server's response to it.
+    /// The server's response to one request to the reception server.
     /// </summary>
     public class OperationHandler<TResponse> : IOperationHandler where TResponse : class
     {
-        public object Request { get; private set; }
         public TResponse Response { get; private set; }
 
         /// <summary>
@@ -30,7 +29,6 @@ namespace MMO.Client.Unity.Operations
         /// </summary>
         public void Send(Rc rc, object request, Action<IOperationHandler, EOpRet> callback, Action<TResponse> onSuccess = null)
         {
-            Request = request;
             Action<EOpRet, object> answer = (ret, response) =>
             {
                 Response = response as TResponse;
