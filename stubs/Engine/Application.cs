@@ -61,7 +61,6 @@ public static class PlayerPrefs
     public static string GetString(string key, string defaultValue = "") => s_values.TryGetValue(key, out object v) && v is string ? (string)v : defaultValue;
     public static void SetInt(string key, int value) => s_values[key] = value;
     public static void SetString(string key, string value) => s_values[key] = value;
-    public static bool HasKey(string key) => s_values.ContainsKey(key);
     public static void DeleteAll() => s_values.Clear();
 
     public static void Save()

@@ -74,7 +74,6 @@ public class Transform : Component
         gameObject.RefreshTree();
     }
 
-    public int GetSiblingIndex() => Siblings().IndexOf(this);
     public void SetAsFirstSibling() => SetSiblingIndex(0);
 
     public void SetSiblingIndex(int index)

@@ -153,15 +153,12 @@ public static class Time
 {
     public static float time => (float)EngineLoop.s_time;
     public static float deltaTime => EngineLoop.s_deltaTime;
-    public static int frameCount => EngineLoop.s_frame;
 }
 
 public enum KeyCode
 {
     None,
     Return,
-    Escape,
-    Space,
 }
 
 public static class Input

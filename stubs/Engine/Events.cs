@@ -13,7 +13,6 @@ public class UnityEvent
 
     public void AddListener(UnityAction call) => m_listeners.Add(call);
 
-    public void RemoveListener(UnityAction call) => m_listeners.RemoveAll(listener => listener == call);
 
     // Calls the listeners in the order they were added.
     public void Invoke()

@@ -26,17 +26,13 @@ namespace UnityEngine
         sealed class LocalUser : ILocalUser
         {
             public string id { get; private set; } = "";
-            public bool authenticated { get; private set; }
 
             public void Authenticate(Action<bool> callback)
             {
                 string account = GooglePlayGames.PlayGamesPlatform.DeviceAccountId;
                 bool ok = s_playGamesActive && !string.IsNullOrEmpty(account);
                 if (ok)
-                {
                     id = account;
-                    authenticated = true;
-                }
                 Debug.Log("Social.localUser.Authenticate " + (ok ? "signed in, id " + id : "failed"));
                 callback(ok);
             }
@@ -60,7 +56,6 @@ namespace UnityEngine.SocialPlatforms
     public interface ILocalUser
     {
         string id { get; }
-        bool authenticated { get; }
         void Authenticate(Action<bool> callback);
     }
 }

@@ -27,7 +27,6 @@ public struct Vector3
 
     public Vector3(float x, float y, float z) => (this.x, this.y, this.z) = (x, y, z);
 
-    public static Vector3 zero => new Vector3(0, 0, 0);
     public static Vector3 one => new Vector3(1, 1, 1);
     public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
     public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
@@ -96,6 +95,5 @@ public struct Color
     public static Color black => new Color(0, 0, 0);
     public static Color green => new Color(0, 1, 0);
     public static Color red => new Color(1, 0, 0);
-    public static Color clear => new Color(0, 0, 0, 0);
     public override string ToString() => "RGBA(" + Fmt.Join("F3", r, g, b, a) + ")";
 }
