@@ -106,7 +106,7 @@ public class SocialTests : SceneTest
     }
 
     [Fact]
-    public void GroupDlg_HiddenWithoutGroup_FadesInWithSlots_ExitLeavesAndHides()
+    public void GroupDlg_HiddenWithoutGroup_FadesInWithSlots_ExitLeavesAndHides_RejoinFadesIn()
     {
         StartApp();
         var dlg = Wire(Add<GroupDlg>());
@@ -134,5 +134,10 @@ public class SocialTests : SceneTest
         Assert.Null(Rc.Group);
         Assert.Equal(0.0f, dlg.m_canvasGroup.alpha);
         Assert.False(dlg.m_canvasGroup.interactable);
+
+        // Taken back into Bob's group, Alice gets it as a new group.
+        Reception.AddToGroup("Bob", "Alice");
+        EngineLoop.Run(1.1f);
+        Assert.Equal(1.0f, dlg.m_canvasGroup.alpha);
     }
 }

@@ -22,12 +22,10 @@ namespace Utils
         {
             IsDone = false;
             int roundTrip = AddressBook.PingMs(address);
-            float wait = timeoutSeconds;
-            if (roundTrip >= 0 && roundTrip < timeoutSeconds * 1000.0f)
-                wait = roundTrip / 1000.0f;
+            bool inTime = roundTrip >= 0 && roundTrip < timeoutSeconds * 1000.0f;
 
-            yield return new WaitForSeconds(wait);
-            Ping = (int)(wait * 1000.0f);
+            yield return new WaitForSeconds(inTime ? roundTrip / 1000.0f : timeoutSeconds);
+            Ping = inTime ? roundTrip : (int)(timeoutSeconds * 1000.0f);
             IsDone = true;
         }
     }

@@ -177,7 +177,7 @@ namespace Servers
             if (free < 0)
                 return false;
             group.Members[free] = other;
-            PushGroup(group, EGroupStateCommand.UpdateGroup);
+            PushGroup(group, EGroupStateCommand.UpdateGroup, other);
             return true;
         }
 
@@ -253,7 +253,7 @@ namespace Servers
 
                 case Cl2Rc_ChatMessage.Request chat:
                     bool known = chat.m_type == EChatMessageType.Chat || m_privateChannels.ContainsKey(chat.m_channelId);
-                    if (account.ChatBannedMinutes > 0 || !known)
+                    if ((account.ChatBannedMinutes > 0 && chat.m_type == EChatMessageType.Chat) || !known)
                     {
                         answer(EOpRet.Failed, null);
                         break;
@@ -359,13 +359,16 @@ namespace Servers
             Push(account, rc => rc.ReceiveAccount(Info(account)));
         }
 
-        void PushGroup(Group group, EGroupStateCommand command)
+        /// <summary>
+        /// A newcomer to the group gets it as a new group.
+        /// </summary>
+        void PushGroup(Group group, EGroupStateCommand command, Account newcomer = null)
         {
             foreach (var member in group.Members.Where(m => m != null))
             {
                 Push(member, rc => rc.ReceiveGroupState(new Rc2Cl_ChangeGroupState
                 {
-                    m_state = (int)command,
+                    m_state = (int)(member == newcomer ? EGroupStateCommand.CreateGroup : command),
                     m_group = new SGroup
                     {
                         ChatId = group.ChatId,
