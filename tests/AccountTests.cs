@@ -139,5 +139,19 @@ public class AccountTests : SceneTest
         customize.OnPressSave();
         Assert.Equal(3, PlayerPrefs.GetInt("selectedMech"));
         Assert.False(screen.m_customizePanel.gameObject.activeSelf);
+
+        // With mech 0 hidden too, both wraps step on to the next visible mech.
+        StaticDb.Instance.vehicle[0].show_in_game.Value = 0;
+        try
+        {
+            customize.OnPressNextMech();
+            Assert.Equal(1, screen.SelectedVehicle);
+            customize.OnPressPrevMech();
+            Assert.Equal(3, screen.SelectedVehicle);
+        }
+        finally
+        {
+            StaticDb.Instance.vehicle[0].show_in_game.Value = 1;
+        }
     }
 }

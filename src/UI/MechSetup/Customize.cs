@@ -21,11 +21,11 @@ namespace UI.MechSetup
 
         public void OnPressNextMech(int add = 0)
         {
-            // Moves forward past mechs with show_in_game 0, wrapping to 0; if none are visible the
-            // recursion never ends.
+            // Moves forward past mechs with show_in_game 0, wrapping past the end to the start; if
+            // none are visible the recursion never ends.
             int nextId = m_owner.SelectedVehicle + 1 + add;
             if (nextId >= LevelObjects.Factory.Instance.m_tanks.Length)
-                nextId = 0;
+                nextId -= LevelObjects.Factory.Instance.m_tanks.Length;
             
             if (StaticDb.Instance.vehicle[nextId].show_in_game.Value == 0)
             {
@@ -37,11 +37,10 @@ namespace UI.MechSetup
 
         public void OnPressPrevMech(int add = 0)
         {
-            // Moves back past hidden mechs; add is 0 or negative, so the wrap index stays within
-            // range.
+            // Moves back past hidden mechs, wrapping past the start to the end.
             int nextId = m_owner.SelectedVehicle - 1 + add;
             if (nextId < 0)
-                nextId = LevelObjects.Factory.Instance.m_tanks.Length - 1 + add;
+                nextId += LevelObjects.Factory.Instance.m_tanks.Length;
             
             if (StaticDb.Instance.vehicle[nextId].show_in_game.Value == 0)
             {
