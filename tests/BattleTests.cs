@@ -92,12 +92,16 @@ public class BattleTests : SceneTest
     public void Scoreboard_WithoutEnemyTeam_OneList_ShowAndHideFade()
     {
         StartApp();
-        Battle(false);
+        var battle = Battle(false);
+        battle.Kill(3, 2);
+        battle.Kill(3, 2);
         var board = Wire(Add<TeamListDlg>());
         Play();
         foreach (var item in Game.Instance.NetGame.Items[EItemType.Avatar].Values)
             board.OnConnectPlayer(item);
-        Assert.Equal(3, Rows(board.m_myTeamList).Length);
+        // Rows made after kills sort by them too.
+        battle.Kill(1, 2);
+        Assert.Equal(new[] { "Carl", "Alice", "Bob" }, Rows(board.m_myTeamList).Select(r => r.Split(' ')[0]));
 
         board.m_group.alpha = 0;
         board.Show(true);
@@ -107,6 +111,13 @@ public class BattleTests : SceneTest
         EngineLoop.Run(0.3f);
         Assert.Equal(1.0f, board.m_group.alpha);
 
+        board.Show(false);
+        EngineLoop.Run(0.6f);
+        Assert.False(board.gameObject.activeSelf);
+
+        // Hidden again before the fade-in ends.
+        board.Show(true);
+        EngineLoop.Run(0.1f);
         board.Show(false);
         EngineLoop.Run(0.6f);
         Assert.False(board.gameObject.activeSelf);

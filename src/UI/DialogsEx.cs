@@ -176,6 +176,7 @@ namespace UI
 			if (avatarItem != null)
 			{
 				m_name.text = Game.Instance.LocalizeString(m_item.Name);
+				Kills = avatarItem.KillsStats;
 				m_kills.text = avatarItem.KillsStats.ToString();
 				m_death.text = avatarItem.DeathStats.ToString();
 				m_level.text = Game.Xp2LevelName(avatarItem.Xp);
@@ -351,7 +352,7 @@ namespace UI
 
 		/// <summary>
 		/// The object must be active before StartCoroutine, so showing activates it first. When
-		/// hiding, the coroutine deactivates it at the end.
+		/// hiding, the coroutine deactivates it at the end. A fade still running is stopped first.
 		/// </summary>
 		public void Show(bool bShow)
 		{
@@ -361,6 +362,7 @@ namespace UI
 			}
 
 			m_enamyTeam.gameObject.SetActive(Game.Instance.Rules.HaveEnamyTeam);
+			StopAllCoroutines();
 			StartCoroutine(AnimateShow(bShow));
 			// Re-places every row, because team membership or the team mode may have changed while
 			// the list was hidden.
