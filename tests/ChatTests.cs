@@ -79,6 +79,9 @@ public class ChatTests : SceneTest
         Assert.Equal(new[] { "Bob: one", "Bob: two" }, Shown(chat));
         Assert.Empty(Rc.NotReadedMessages);
         Assert.Equal("Bob", chat.m_headerChatName.text);
+        chat.gameObject.SetActive(false);
+        chat.gameObject.SetActive(true);
+        Assert.Equal(new[] { "Bob: one", "Bob: two" }, Shown(chat));
 
         chat.OnPressAddToGroup();
         Assert.Equal(new[] { "Alice", "Bob" }, Rc.Group.Members.Where(m => m != null).Select(m => m.name));

@@ -110,9 +110,10 @@ namespace UI.Social.Chat
         void OnDisable()
         {
             Reseption.RcClient.Instance.Rc.OnChatMessageResponce -= OnChatMessageResponce;
-            // Id -1 leaves the channel inactive with no server request; on the next
-            // ActivateChannel the -1 is nonzero, so a noactive request goes out for it.
-            ActivateChannel(EChatMessageType.Chat, -1);
+            // A private channel is kept, so OnEnable reopens it. A Chat channel is left for id -1;
+            // on the next ActivateChannel the -1 is nonzero, so a noactive request goes out for it.
+            if (m_activeType == EChatMessageType.Chat)
+                ActivateChannel(EChatMessageType.Chat, -1);
         }
 
         public void OpenChannel(EChatMessageType eType, int iChannelId, string strName)
