@@ -26,6 +26,8 @@ public class SocialTests : SceneTest
         var chat = OpenInGameChat();
         int group = Rc.Group.ChatId;
         Assert.True(chat.m_chatButton.activeSelf);
+        Reception.SayPrivately("Bob", "Alice", "psst");
+        Assert.Equal(0, chat.m_tempMessagesContent.childCount);
 
         Reception.Say("Bob", group, "go left");
         var preview = chat.m_tempMessagesContent.GetComponentInChildren<InGameMessageView>();

@@ -69,10 +69,14 @@ namespace UI.Social.Chat
         }
 
         /// <summary>
-        /// Reuses a hidden preview if there is one; otherwise it creates a new one at the top.
+        /// Previews only the group's channel. Reuses a hidden preview if there is one; otherwise it
+        /// creates a new one at the top.
         /// </summary>
         void OnChatMessageResponce(SChatMessage message)
         {
+            if (RcClient.Instance.Rc.Group == null || message.m_iChannelId != RcClient.Instance.Rc.Group.ChatId || message.m_eType != EChatMessageType.Chat)
+                return;
+
             InGameMessageView m = null;
 
             lock (m_tmblock)
@@ -91,6 +95,7 @@ namespace UI.Social.Chat
                     m.transform.SetAsFirstSibling();
                     m.Name = message.m_strName;
                     m.Message = message.m_strMessage;
+                    m.Init(message.m_iAccId, message.m_isVip);
                     m.gameObject.SetActive(true);
                 }
                 else
@@ -101,8 +106,6 @@ namespace UI.Social.Chat
                     m.transform.localScale = Vector3.one;
                     m.Name = message.m_strName;
                     m.Message = message.m_strMessage;
-                    // Init runs only for new previews, so a reused one keeps the account id and
-                    // premium flag of its first message.
                     m.Init(message.m_iAccId, message.m_isVip);
 
                     m_tempMessages.Add(m);
