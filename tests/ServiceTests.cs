@@ -20,7 +20,7 @@ public class ServiceTests : SceneTest
         int noAds = ads.NoAdsCount;
         Assert.True(ads.IsReady());
 
-        Assert.False(ads.Show());
+        Assert.True(ads.Show());
         Assert.Equal(new[] { "InterstitialAd.Show YOUR_ADMOB_INTERSTITIAL_UNIT_ID" }, Shows());
         Assert.Equal(noAds - 1, ads.NoAdsCount);
         Assert.Contains("Analytics.CustomEvent RequestShowAds {networkId=AdMob, language=English}", Debug.Lines);
@@ -30,7 +30,7 @@ public class ServiceTests : SceneTest
         Assert.False(ads.ShowInStart());
         Assert.Single(Shows());
         EngineLoop.Run(1.1f);
-        ads.ShowInStart();
+        Assert.True(ads.ShowInStart());
         Assert.Equal("Advertisement.Show video", Shows().Last());
 
         Reception.GiveVip("Alice", 60);

@@ -131,9 +131,7 @@ namespace Utils
                 NoAdsCount++;
             }
 
-            // Returns false whenever an ad was tried, shown or not, so callers cannot use this
-            // result to detect success.
-            return false;
+            return ok;
             
         }
 
