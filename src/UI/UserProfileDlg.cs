@@ -102,11 +102,11 @@ namespace UI
                 Destroy(m_accountsList.GetChild(i).gameObject);
             }
 
-            // The OK mark shows whenever the request succeeds, even if the response carries an
-            // error code.
-            m_googleOk.gameObject.SetActive(true);
-
             var res = handler as MMO.Client.Unity.Operations.Cl2Rc_TrySaveLoadAcc.Handler;
+
+            // The OK mark shows only when the response carries no error code.
+            if (res.Response.m_error == 0)
+                m_googleOk.gameObject.SetActive(true);
 
             // The chooser opens only when the server reports no error and at least one other
             // linked account.
