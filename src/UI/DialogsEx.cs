@@ -268,13 +268,11 @@ namespace UI
 				// Kills gives descending order as long as kills stay below 10000. OrderBy is
 				// stable, so rows with equal kills keep their current relative order.
 				int iSwitchIndex = 0;
-				InGameTeamListElement[] site =
+				InGameTeamListElement[] rows =
 					transform.parent.GetComponentsInChildren<InGameTeamListElement>();
-				IOrderedEnumerable<InGameTeamListElement> newSite = 
-					site.OrderBy((el)=>10000-el.Kills);
-				foreach (var inGameTeamListElement in newSite)
+				foreach (var row in rows.OrderBy((el)=>10000-el.Kills))
 				{
-					inGameTeamListElement.transform.SetSiblingIndex(iSwitchIndex);
+					row.transform.SetSiblingIndex(iSwitchIndex);
 					iSwitchIndex++;
 
 				}
@@ -366,10 +364,10 @@ namespace UI
 			StartCoroutine(AnimateShow(bShow));
 			// Re-places every row, because team membership or the team mode may have changed while
 			// the list was hidden.
-			InGameTeamListElement[] site = transform.GetComponentsInChildren<InGameTeamListElement>();
-			foreach (var mcut in site)
+			InGameTeamListElement[] rows = transform.GetComponentsInChildren<InGameTeamListElement>();
+			foreach (var row in rows)
 			{
-				mcut.OnLocalPlayerChangeTeam();
+				row.OnLocalPlayerChangeTeam();
 			}
 		}
 

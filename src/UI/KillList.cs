@@ -19,15 +19,15 @@ namespace UI {
         }
 
         void OnKill (string killer, string target) {
-            KillListElement v_i = Instantiate (m_cellPref);
-            v_i.transform.SetParent (this.transform, false);
+            KillListElement cell = Instantiate (m_cellPref);
+            cell.transform.SetParent (this.transform, false);
             // A kill by the local user is shown as "You" instead of the user name.
             if (killer == RcClient.Instance.Rc.UserName) {
-                v_i.m_target.text = "<size=40>You</size> " + "<color=red> kills " + Game.Instance.LocalizeString (target) + "</color>";
+                cell.m_target.text = "<size=40>You</size> " + "<color=red> kills " + Game.Instance.LocalizeString (target) + "</color>";
             } else {
-                v_i.m_target.text = Game.Instance.LocalizeString (killer) + "<color=red> kills " + Game.Instance.LocalizeString (target) + "</color>";
+                cell.m_target.text = Game.Instance.LocalizeString (killer) + "<color=red> kills " + Game.Instance.LocalizeString (target) + "</color>";
             }
-            EntryPoint.AppEntry.DestroyGameObject (v_i.gameObject, 2.5f);
+            EntryPoint.AppEntry.DestroyGameObject (cell.gameObject, 2.5f);
         }
 
     }

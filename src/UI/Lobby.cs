@@ -151,11 +151,11 @@ namespace UI
             });
         }
 
-        void Responce_UpdateGameServersInfo(IOperationHandler arg1, EOpRet arg2)
+        void Responce_UpdateGameServersInfo(IOperationHandler handler, EOpRet ret)
         {
             if (!FromCustomGame)
             {
-                // Runs whether or not the update succeeded; arg2 is not checked.
+                // Runs whether or not the update succeeded; ret is not checked.
                 MMO.Client.Unity.Operations.GameRequest.SendRequest(RcClient.Instance.Rc, SelectedVehicle, null);
                 LocalStorage.Instance.m_selectedMech = SelectedVehicle;
                 LocalStorage.Instance.Save();

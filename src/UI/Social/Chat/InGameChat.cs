@@ -81,12 +81,12 @@ namespace UI.Social.Chat
 
             lock (m_tmblock)
             {
-                foreach (var i in m_tempMessages)
+                foreach (var preview in m_tempMessages)
                 {
                     // With several hidden previews, the last one in the list is the one reused.
-                    if (!i.gameObject.activeSelf)
+                    if (!preview.gameObject.activeSelf)
                     {
-                        m = i;
+                        m = preview;
                     }
                 }
 
