@@ -95,9 +95,6 @@ namespace UI
             if (GetComponent<Text>() != null)
                 GetComponent<Text>().text = s_arDb[m_strKey];
 
-            if (GetComponent<Text>() != null)
-                GetComponent<Text>().text = s_arDb[m_strKey];
-
             if (GetComponent<Dropdown>() != null)
             {
                 var drop = GetComponent<Dropdown>();

@@ -82,12 +82,10 @@ namespace UI
 
         private void UM_OnPlayerConnected()
         {
-            string AccToken = string.Empty;
-
             // The Google Play player id is sent to the server as the account token for this link.
-            AccToken = UnityEngine.Social.localUser.id;
+            string accToken = UnityEngine.Social.localUser.id;
 
-            MMO.Client.Unity.Operations.Cl2Rc_TrySaveLoadAcc.SendRequest(Reseption.RcClient.Instance.Rc, EAccSynchType.GooglePlay, AccToken, Responce_Cl2Rc_TrySaveLoadAcc);
+            MMO.Client.Unity.Operations.Cl2Rc_TrySaveLoadAcc.SendRequest(Reseption.RcClient.Instance.Rc, EAccSynchType.GooglePlay, accToken, Responce_Cl2Rc_TrySaveLoadAcc);
         }
 
         private void Responce_Cl2Rc_TrySaveLoadAcc(IOperationHandler handler, EOpRet ret)
@@ -115,7 +113,7 @@ namespace UI
                 m_selectAccountDlg.gameObject.SetActive(true);
                 foreach(var key in res.Response.m_otherAccounts.Keys)
                 {
-                    Button button = Instantiate(m_accountListPref) as Button;
+                    Button button = Instantiate(m_accountListPref);
                     button.transform.SetParent(m_accountsList, false);
 
                     button.transform.GetComponentInChildren<Text>().text = res.Response.m_otherAccounts[key];
